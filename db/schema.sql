@@ -4,10 +4,12 @@ USE crm;
 CREATE TABLE IF NOT EXISTS tbUserMaster (
   UserID INT AUTO_INCREMENT PRIMARY KEY,
   UserName VARCHAR(50) NOT NULL UNIQUE,
-  Password VARCHAR(50) COLLATE utf8mb4_bin NOT NULL,
+  Password VARCHAR(50) NOT NULL,
+  PasswordSalt VARCHAR(50) NOT NULL,
   UserRole VARCHAR(20) NOT NULL
 );
-INSERT IGNORE INTO tbUserMaster (UserID, UserName, Password, UserRole) VALUES (1, 'admin', 'admin', 'Admin');
+INSERT IGNORE INTO tbUserMaster (UserID, UserName, Password, PasswordSalt, UserRole)
+  VALUES (1, 'admin', 'eyi3FFuMptL2d3QVkRV9YDbmy7vlNmpymhjIDtRYu3Q=', 'd632BJxHaDTU7r8tRzEDCQ==', 'Admin');
 
 CREATE TABLE IF NOT EXISTS tbCustMaster (
   CustID INT AUTO_INCREMENT PRIMARY KEY,

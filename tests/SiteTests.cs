@@ -51,7 +51,7 @@ public class SiteTests
 
     static int Add(string name) => Convert.ToInt32(Sql($"INSERT INTO tbCustMaster (CustNm, CustAddress) VALUES ('{name}', 'At {name}'); SELECT LAST_INSERT_ID()"));
 
-    static bool Audited(int category, int id) => (long)Sql($"SELECT COUNT(*) FROM tbAuditTrail WHERE UserID = 1 AND ActionCategory = {category} AND ActionComment = {category} AND RecordID = {id} AND TableName = 'tbCustMaster'") == 1;
+    static bool Audited(int category, int id) => (long)Sql($"SELECT COUNT(*) FROM tbAuditTrail WHERE UserID = 1 AND ActionCategory = {category} AND ActionComment = {category} AND RecordID = {id} AND TableName = 'tbCustMaster' AND STR_TO_DATE(AuditDateTime, '%m/%d/%y %H:%i') BETWEEN NOW() - INTERVAL 2 MINUTE AND NOW()") == 1;
 
     static string Customer(int id) => (string)Sql($"SELECT CONCAT_WS('|', CustNm, CustAddress, CustPhone, CustEmail, CustContactPerson) FROM tbCustMaster WHERE CustID = {id}");
 
@@ -79,6 +79,7 @@ public class SiteTests
         await site.SignIn();
         Assert.Equal("/" + CustomerMaster, site.Url.AbsolutePath);
         Assert.Contains("<h2>Customer Master</h2>", site.Html);
+        Assert.Equal(0L, Sql("SELECT COUNT(*) FROM tbUserMaster WHERE Password = 'admin'"));
     }
 
     [Fact]
@@ -166,12 +167,15 @@ public class SiteTests
     }
 
     [Fact]
-    public async Task PagingShowsNextPage()
+    public async Task PagingShowsNextPageInSortOrder()
     {
         for (int i = 1; i <= 12; i++) Add("Cust" + i.ToString("00"));
         await site.SignIn();
         Assert.Equal(10, site.Names().Length);
+        await site.Post("__EVENTTARGET", "gdvUserList", "__EVENTARGUMENT", "Sort$CustNm");
         await site.Post("__EVENTTARGET", "gdvUserList", "__EVENTARGUMENT", "Page$2");
+        Assert.Equal(new[] { "Cust02", "Cust01" }, site.Names());
+        await site.Post("__EVENTTARGET", "gdvUserList", "__EVENTARGUMENT", "Sort$CustNm");
         Assert.Equal(new[] { "Cust11", "Cust12" }, site.Names());
     }
 }

@@ -143,10 +143,10 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
             clsFunction objFunction = new clsFunction();
             DateTime dtt = System.DateTime.Now;
-            string destttime = dtt.ToString("MM/dd/yy hh:mm");
+            string destttime = dtt.ToString("MM/dd/yy HH:mm");
             objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), destttime, Convert.ToInt32(clsFunction.eActionCategory.CustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.AddNewCustomer), "Received");
 
-            BindUserList("", sortOrder);
+            BindUserList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
             msg = "New Record Saved Successfully. ";
             sMsg = "<script language=\"javascript\">alert('" + msg + "'); </script>";
             ScriptManager.RegisterStartupScript(Page, typeof(Page), "UserMessage", sMsg, false);
@@ -157,7 +157,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
         else if (Convert.ToUInt32(dbobj.dbManager.Parameters[7].Value) == 2)
         {
-            BindUserList("", sortOrder);
+            BindUserList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
             msg = "Record Already Exists. ";
             sMsg = "<script language=\"javascript\">alert('" + msg + "'); </script>";
             ScriptManager.RegisterStartupScript(Page, typeof(Page), "UserMessage", sMsg, false);
@@ -292,10 +292,10 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
             clsFunction objFunction = new clsFunction();
             DateTime dtt = System.DateTime.Now;
-            string destttime = dtt.ToString("MM/dd/yy hh:mm");
+            string destttime = dtt.ToString("MM/dd/yy HH:mm");
             objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), destttime, Convert.ToInt32(clsFunction.eActionCategory.UpdateCustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.UpdateCustomer), "Received");
 
-            BindUserList("", sortOrder);
+            BindUserList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
             hdnpwd.Value = string.Empty;
             this.ViewState["CustID"] = "";
 
@@ -317,6 +317,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
     protected void btnDeleteUser_Click(object sender, EventArgs e)
     {
         string strmsg = "";
+        string strerr = "";
 
         foreach (GridViewRow gvRow in gdvUserList.Rows)
         {
@@ -361,7 +362,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
                         clsFunction objFunction = new clsFunction();
                         DateTime dtt = System.DateTime.Now;
-                        string destttime = dtt.ToString("MM/dd/yy hh:mm");
+                        string destttime = dtt.ToString("MM/dd/yy HH:mm");
                         objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), destttime, Convert.ToInt32(clsFunction.eActionCategory.DeleteCustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.DeleteCustomer), "Received");
                     }
 
@@ -379,7 +380,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
                 }
                 catch (Exception)
                 {
-
+                    strerr = (strerr == "" ? "" : strerr + ",") + ((LinkButton)gvRow.FindControl("lnkName")).Text;
                 }
             }
 
@@ -394,11 +395,15 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
         {
             msg = "Cannot Delete " + strmsg + " Because It is in used";
         }
+        if (strerr != "")
+        {
+            msg = "Error Deleting " + strerr + ". " + (strmsg == "" ? "" : msg);
+        }
 
         sMsg = "<script language=\"javascript\">alert('" + System.Web.HttpUtility.JavaScriptStringEncode(msg) + "'); </script>";
         ScriptManager.RegisterStartupScript(Page, typeof(Page), "UserMessage", sMsg, false);
 
-        BindUserList("", sortOrder);
+        BindUserList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
 
 
     }
@@ -410,12 +415,13 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
     }
     protected void gdvUserList_Sorting(object sender, GridViewSortEventArgs e)
     {
+        ViewState["sortExp"] = e.SortExpression;
         BindUserList(e.SortExpression, sortOrder);
     }
     protected void gdvUserList_PageIndexChanging(object sender, GridViewPageEventArgs e)
     {
         gdvUserList.PageIndex = e.NewPageIndex;
-        BindUserList("", sortOrder);
+        BindUserList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
     }
     protected void gdvUserList_RowCreated(object sender, GridViewRowEventArgs e)
     {
