@@ -132,11 +132,11 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
         if (Convert.ToUInt32(dbobj.dbManager.Parameters[7].Value) == 1)
         {
 
-            if (Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()) != "")
+            if (dbobj.dbManager.Parameters[8].Value.ToString().Trim() != "")
             {
-                newcustid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()));
+                newcustid = Convert.ToInt32(dbobj.dbManager.Parameters[8].Value.ToString().Trim());
             }
-            if (Convert.ToString(dbobj.dbManager.Parameters[9].Value.ToString().Trim()) != "")
+            if (dbobj.dbManager.Parameters[9].Value.ToString().Trim() != "")
             {
                 stroperation = dbobj.dbManager.Parameters[9].Value.ToString().Trim();
             }
@@ -173,7 +173,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
     protected void gdvUserList_RowCommand(object sender, GridViewCommandEventArgs e)
     {
 
-        if (e.CommandName.ToString().Trim() == "View")
+        if (e.CommandName.Trim() == "View")
         {
             int CustID = Convert.ToInt32(e.CommandArgument);
             this.ViewState["CustID"] = Convert.ToString(CustID);
@@ -281,11 +281,11 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
         if (Convert.ToUInt32(dbobj.dbManager.Parameters[7].Value) == 1)
         {
 
-            if (Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()) != "")
+            if (dbobj.dbManager.Parameters[8].Value.ToString().Trim() != "")
             {
-                newcustid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()));
+                newcustid = Convert.ToInt32(dbobj.dbManager.Parameters[8].Value.ToString().Trim());
             }
-            if (Convert.ToString(dbobj.dbManager.Parameters[9].Value.ToString().Trim()) != "")
+            if (dbobj.dbManager.Parameters[9].Value.ToString().Trim() != "")
             {
                 stroperation = dbobj.dbManager.Parameters[9].Value.ToString().Trim();
             }
@@ -351,11 +351,11 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
                     if (dbobj.dbManager.Parameters[7].Value.ToString().Trim() == "0")
                     {
 
-                        if (Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[8].Value.ToString().Trim() != "")
                         {
-                            newcustid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()));
+                            newcustid = Convert.ToInt32(dbobj.dbManager.Parameters[8].Value.ToString().Trim());
                         }
-                        if (Convert.ToString(dbobj.dbManager.Parameters[9].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[9].Value.ToString().Trim() != "")
                         {
                             stroperation = dbobj.dbManager.Parameters[9].Value.ToString().Trim();
                         }
