@@ -62,8 +62,6 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
     {
         gdvUserList.DataSource = null;
         gdvUserList.DataBind();
-        DataSet ds = new DataSet();
-
 
         dbobj.dbManager.Open();
         dbobj.dbManager.CreateParameters(10);
@@ -78,13 +76,12 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
         dbobj.dbManager.AddParameters(7, "@ResultId", 0, "Output", 0);
         dbobj.dbManager.AddParameters(8, "@OutParaID", "inoutparam", "Output", 150);
         dbobj.dbManager.AddParameters(9, "@OutParaTable", "inoutparam", "Output", 150);
-        ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbCustMaster");
+        DataSet ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbCustMaster");
         if (ds.Tables.Count > 0)
         {
             if (ds.Tables[0].Rows.Count > 0)
             {
-                DataView dv = new DataView();
-                dv = ds.Tables[0].DefaultView;
+                DataView dv = ds.Tables[0].DefaultView;
                 if (sortExp != string.Empty)
                 {
                     dv.Sort = string.Format("{0} {1}", sortExp, sortDir);
@@ -186,9 +183,6 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
     private void GetUserDetails(int CustID)
     {
-
-        DataSet ds = new DataSet();
-
         dbobj.dbManager.Open();
         dbobj.dbManager.CreateParameters(10);
 
@@ -203,7 +197,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
         dbobj.dbManager.AddParameters(8, "@OutParaID", "inoutparam", "Output", 150);
         dbobj.dbManager.AddParameters(9, "@OutParaTable", "inoutparam", "Output", 150);
 
-        ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbCustMaster");
+        DataSet ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbCustMaster");
 
         bool Value = false;
 
