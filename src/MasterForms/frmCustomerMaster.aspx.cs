@@ -140,8 +140,8 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
             clsFunction objFunction = new clsFunction();
             DateTime dtt = System.DateTime.Now;
-            string destttime = dtt.ToString("MM/dd/yy HH:mm");
-            objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), destttime, Convert.ToInt32(clsFunction.eActionCategory.CustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.AddNewCustomer), "Received");
+            string auditDateTime = dtt.ToString("MM/dd/yy HH:mm");
+            objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), auditDateTime, Convert.ToInt32(clsFunction.eActionCategory.CustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.AddNewCustomer), "Received");
 
             BindUserList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
             msg = "New Record Saved Successfully. ";
@@ -199,7 +199,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
         DataSet ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbCustMaster");
 
-        bool Value = false;
+        bool jobInProgress = false;
 
         if (ds.Tables.Count > 0)
         {
@@ -212,9 +212,9 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
                     {
                         if (Convert.ToString(ds.Tables[0].Rows[i]["Status"]) == "Assigned" || Convert.ToString(ds.Tables[0].Rows[i]["Status"]) == "ReAssigned" || Convert.ToString(ds.Tables[0].Rows[i]["Status"]) == "Tested" || Convert.ToString(ds.Tables[0].Rows[i]["Status"]) == "Released" || Convert.ToString(ds.Tables[0].Rows[i]["Status"]) == "ReleasedAndPrinted")
                         {
-                            if (Value == false)
+                            if (jobInProgress == false)
                             {
-                                Value = true;
+                                jobInProgress = true;
                             }
                         }
                     }
@@ -227,7 +227,7 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
                 }
             }
 
-            if (Value == false)
+            if (jobInProgress == false)
             {
                 txtUpdateName.Enabled = true;
                 txtUpdateAddress.Enabled = true;
@@ -286,8 +286,8 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
             clsFunction objFunction = new clsFunction();
             DateTime dtt = System.DateTime.Now;
-            string destttime = dtt.ToString("MM/dd/yy HH:mm");
-            objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), destttime, Convert.ToInt32(clsFunction.eActionCategory.UpdateCustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.UpdateCustomer), "Received");
+            string auditDateTime = dtt.ToString("MM/dd/yy HH:mm");
+            objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), auditDateTime, Convert.ToInt32(clsFunction.eActionCategory.UpdateCustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.UpdateCustomer), "Received");
 
             BindUserList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
             hdnpwd.Value = string.Empty;
@@ -356,8 +356,8 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
 
                         clsFunction objFunction = new clsFunction();
                         DateTime dtt = System.DateTime.Now;
-                        string destttime = dtt.ToString("MM/dd/yy HH:mm");
-                        objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), destttime, Convert.ToInt32(clsFunction.eActionCategory.DeleteCustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.DeleteCustomer), "Received");
+                        string auditDateTime = dtt.ToString("MM/dd/yy HH:mm");
+                        objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), auditDateTime, Convert.ToInt32(clsFunction.eActionCategory.DeleteCustomerMaster), newcustid, stroperation, Convert.ToInt32(clsFunction.eActionComment.DeleteCustomer), "Received");
                     }
 
                     else
@@ -423,9 +423,9 @@ public partial class MasterForms_frmCustomerMaster : System.Web.UI.Page
         {
             if ((e.Row.RowState == DataControlRowState.Normal || e.Row.RowState == DataControlRowState.Alternate))
             {
-                CheckBox chkAll1 = (CheckBox)e.Row.Cells[1].FindControl("Chk");
+                CheckBox chkRow = (CheckBox)e.Row.Cells[1].FindControl("Chk");
                 CheckBox chkAllhead = (CheckBox)gdvUserList.HeaderRow.FindControl("ChkAll");
-                chkAll1.Attributes["onclick"] = string.Format("javascript:ChildClick(this,'{0}');", chkAllhead.ClientID);
+                chkRow.Attributes["onclick"] = string.Format("javascript:ChildClick(this,'{0}');", chkAllhead.ClientID);
             }
         }
     }
